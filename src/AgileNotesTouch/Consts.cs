@@ -110,6 +110,7 @@ namespace AgileNotesTouch
 		public static string sToDelete            =  "Вы действительно хотите удалить ";
 		public static string sCantDelete          =  "Невозможно выполнить операцию удаления. Недостаточно прав, объект был удален или открыт в другом приложении.";
 		public static string sCancel              =  "Отмена";
+		public static string sOK                  =  "OK";
 		public static string sFileWasModified_ToSave = "Файл был модифицирован, сохранить изменения?";
 		public static string sCantOverwriteFile   =  "Не могу перезаписать файл.";
 		public static string sFileNameCantBeEmpty =  "Имя файла не може быть пустым.";

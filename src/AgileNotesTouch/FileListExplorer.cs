@@ -258,7 +258,7 @@ namespace AgileNotesTouch
 
 		private void InitializeComponent()
 		{
-			System.Resources.ComponentResourceManager resources = new System.Resources.ComponentResourceManager(typeof(FileListExplorer));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FileListExplorer));
 			this.listView = new System.Windows.Forms.ListView();
 			this.itemsColumnHeader = new System.Windows.Forms.ColumnHeader();
 			this.imageList64 = new System.Windows.Forms.ImageList();

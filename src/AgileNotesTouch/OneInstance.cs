@@ -71,7 +71,8 @@ namespace AgileNotesTouch
 
 		protected override void WndProc(ref Microsoft.WindowsCE.Forms.Message msg)
 		{
-			if (msg.Msg == ourActivateMessage) 
+			// A closing instance also gets its own broadcast, and leaves it alone.
+			if (msg.Msg == ourActivateMessage && !closing) 
 			{
 				MessageBox.Show("Got it!");
 			}

@@ -378,7 +378,7 @@ namespace AgileNotesTouch
 				// The byte count holds nLength UTF-16 characters plus a terminator. Example: a
 				// length of 10 gives 22 bytes, allocated zero-filled.
 				IntPtr pBuffer = WindowsAPIs.LocalAlloc(0x40, (uint) ((nLength + 1) * 2));
-				Message m = Message.Create(m_RichInk.NativeHandle, 0x000D, new IntPtr(nLength + 1), pBuffer);
+				Microsoft.WindowsCE.Forms.Message m = Microsoft.WindowsCE.Forms.Message.Create(m_RichInk.NativeHandle, 0x000D, new IntPtr(nLength + 1), pBuffer);
 				MessageWindow.SendMessage(ref m);
 
 				//0x000D-WM_GETTEXT
