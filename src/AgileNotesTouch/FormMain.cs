@@ -648,6 +648,7 @@ namespace AgileNotesTouch
 			this.Name = "FormMain";
 			this.Text = "AgileNotes 3.0 Touch";
 			this.Load += new System.EventHandler(this.mainForm_Load);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.frmMain_Closing);
 			this.Resize += new System.EventHandler(this.FormMain_Resize);
 			this.pnlFile.ResumeLayout(false);
 			this.pnlFileTools.ResumeLayout(false);
@@ -908,11 +909,11 @@ namespace AgileNotesTouch
             pnlEditorArea.Width  = pnlMain.ClientRectangle.Width;
 
             // An empty setting means no home folder was chosen. The device root is used and
-            // stored, so later reads return "\\".
+            // stored, so later reads return the separator ("\\" on the device).
             string path = DefaultRootFolder;
             if( path == String.Empty )
             {
-                     path = "\\";
+                     path = Path.DirectorySeparatorChar.ToString();
                      DefaultRootFolder = path;
             }
 
@@ -953,7 +954,7 @@ namespace AgileNotesTouch
             string path = DefaultRootFolder;
             if( path == String.Empty )
             {
-                path = "\\";
+                path = Path.DirectorySeparatorChar.ToString();
                 DefaultRootFolder = path;
             }
             fileManager.path = path;
@@ -1032,7 +1033,7 @@ namespace AgileNotesTouch
             fileManager.fileName = fname;
 
             // The path and the file name are joined directly, so fileManager.path is expected to
-            // end with a backslash, as the default "\\" does.
+            // end with the separator, as the default root does.
             FileLoad(fileManager.path + fileManager.fileName );
 
             ActivateEditor();
