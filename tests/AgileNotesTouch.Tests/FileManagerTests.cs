@@ -22,10 +22,7 @@ namespace AgileNotesTouch.Tests
 			{
 				files.path = folder;
 				files.FillList();
-				string[] listed = new string[files.fileList.Items.Count];
-				for (int i = 0; i < listed.Length; i++)
-					listed[i] = files.fileList.Items[i].Text;
-				Assert.Equal(new[] { "..", "A", "b", "c", "x.rtf", "Y.pwi", "z.txt" }, listed);
+				Assert.Equal(new[] { "..", "A", "b", "c", "x.rtf", "Y.pwi", "z.txt" }, Temp.Names(files));
 			}
 			Directory.Delete(folder, true);
 		}

@@ -126,7 +126,7 @@ namespace AgileNotesTouch.Tests
 
 		public string[] Listed
 		{
-			get { return Files.fileList.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray(); }
+			get { return Temp.Names(Files); }
 		}
 
 		public void Select(string item)
@@ -163,6 +163,14 @@ namespace AgileNotesTouch.Tests
 			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 			Directory.CreateDirectory(path);
 			return path + Path.DirectorySeparatorChar;
+		}
+
+		/// <summary>
+		/// The names that a file list shows, in order.
+		/// </summary>
+		public static string[] Names(FileListExplorer files)
+		{
+			return files.fileList.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
 		}
 
 		/// <summary>
