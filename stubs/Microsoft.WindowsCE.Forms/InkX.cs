@@ -161,9 +161,11 @@ namespace Microsoft.WindowsCE.Forms
 					return (IntPtr) wrap;
 				case 0x04EA:
 					Undo();
+					Invalidate();
 					break;
 				case 0x04EB:
 					Redo();
+					Invalidate();
 					break;
 				case 0x04FE:
 					return (IntPtr) view;
