@@ -17,8 +17,8 @@ namespace AgileNotesTouch
 		public static bool Exists(string path) 
 		{
 			string fname = path;
-			// The comparison is case-sensitive, so "a.RTF" becomes "a.RTF.rtf".
-			if (Path.GetExtension(fname) != File2.PWIEXT) fname += File2.PWIEXT;
+			// The extension is matched ignoring case, so "a.RTF" is left alone.
+			if (Path.GetExtension(fname).ToLower() != File2.PWIEXT) fname += File2.PWIEXT;
 
 			return File.Exists(fname);
 		}
@@ -26,8 +26,8 @@ namespace AgileNotesTouch
 		{
 			string sfname = sourceFileName;
 			string dfname = destFileName;
-			if (Path.GetExtension(sfname) != File2.PWIEXT) sfname += File2.PWIEXT;
-			if (Path.GetExtension(dfname) != File2.PWIEXT) dfname += File2.PWIEXT;
+			if (Path.GetExtension(sfname).ToLower() != File2.PWIEXT) sfname += File2.PWIEXT;
+			if (Path.GetExtension(dfname).ToLower() != File2.PWIEXT) dfname += File2.PWIEXT;
 
 			File.Move(sfname, dfname);
 		}
@@ -35,8 +35,8 @@ namespace AgileNotesTouch
 		{
 			string sfname = sourceFileName;
 			string dfname = destFileName;
-			if (Path.GetExtension(sfname) != File2.PWIEXT) sfname += File2.PWIEXT;
-			if (Path.GetExtension(dfname) != File2.PWIEXT) dfname += File2.PWIEXT;
+			if (Path.GetExtension(sfname).ToLower() != File2.PWIEXT) sfname += File2.PWIEXT;
+			if (Path.GetExtension(dfname).ToLower() != File2.PWIEXT) dfname += File2.PWIEXT;
 
 			File.Copy(sfname, dfname);
 		}
@@ -47,15 +47,15 @@ namespace AgileNotesTouch
 		{
 			string sfname = sourceFileName;
 			string dfname = destFileName;
-			if (Path.GetExtension(sfname) != File2.PWIEXT) sfname += File2.PWIEXT;
-			if (Path.GetExtension(dfname) != File2.PWIEXT) dfname += File2.PWIEXT;
+			if (Path.GetExtension(sfname).ToLower() != File2.PWIEXT) sfname += File2.PWIEXT;
+			if (Path.GetExtension(dfname).ToLower() != File2.PWIEXT) dfname += File2.PWIEXT;
 
 			File.Copy(sfname, dfname, overwrite);
 		}
 		public static void Delete(string path)
 		{
 			string fname = path;
-			if (Path.GetExtension(fname)!=File2.PWIEXT) fname += File2.PWIEXT;
+			if (Path.GetExtension(fname).ToLower()!=File2.PWIEXT) fname += File2.PWIEXT;
 
 			File.Delete(fname);
 		}

@@ -244,10 +244,10 @@ namespace AgileNotesTouch
 		}
 
 		public event EventHandler FileDeleteNotify; 
-		protected void OnFileDeleteNotify()
+		protected void OnFileDeleteNotify(string name)
 		{
 			if(FileDeleteNotify!= null)
-				FileDeleteNotify(path+fileName, EventArgs.Empty);
+				FileDeleteNotify(path+name, EventArgs.Empty);
 		}
 
 
@@ -395,7 +395,14 @@ namespace AgileNotesTouch
 				return;
 			}
 
-			
+			// A source renamed or deleted since Copy or Cut can't be pasted, and the file in its way
+			// is kept.
+			if (clipboardAction != ClipboardAction.None && !File.Exists(clipboardFileName))
+			{
+				MessageBox.Show(Consts.sCantOpenFile, Consts.sWarning, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+				return;
+			}
+
 			if (File.Exists(dest))
 			{
 				// Default button is No, so a stray tap keeps the existing file.
@@ -509,7 +516,7 @@ namespace AgileNotesTouch
 				else	
 				{
 					File.Delete(path + item.Text);
-					OnFileDeleteNotify();
+					OnFileDeleteNotify(item.Text);
 				}
 				FillList();
 			}

@@ -1018,8 +1018,8 @@ namespace AgileNotesTouch
             // danger? file may not have been saved
 			if( richEdit.IsModified ) 
             {
-				// Yes saves and then loads, No discards the edits, and Cancel keeps the current
-				// document.
+				// Yes saves and then loads, No discards the edits, and Cancel or a cancelled save
+				// keeps the current document.
 				DialogResult response = MessageBox.Show(Consts.sFileWasModified_ToSave, Consts.sAttention,
 					MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 				
@@ -1028,6 +1028,7 @@ namespace AgileNotesTouch
 				
                 else if( response == DialogResult.Cancel )
 					return;
+				if( response == DialogResult.Yes && richEdit.IsModified ) return;	// the save was cancelled
 			}
 
             fileManager.fileName = fname;
@@ -1279,6 +1280,7 @@ namespace AgileNotesTouch
 				  this.btnSave_Click(sender, e);		// save file first
 			  else if( response == DialogResult.Cancel )
 				  return;
+			  if( response == DialogResult.Yes && richEdit.IsModified ) return;	// the save was cancelled
 		  }
 
           // This event passes the full file path as its sender.
@@ -1342,6 +1344,8 @@ namespace AgileNotesTouch
 
         private void fileManager_FileDeleteNotify(object sender, System.EventArgs e)
         {
+          // Only the deletion of the open note empties the editor.
+          if( (string)sender != Program.CurrentFile ) return;
           // The file has just been deleted, so the flag is cleared to stop btnNew_Click from
           // offering to save it.
           richEdit.IsModified = false;
@@ -1357,6 +1361,7 @@ namespace AgileNotesTouch
 				  btnSave_Click(sender, e);
 			  else if( response == DialogResult.Cancel )
 				  return;
+			  if( response == DialogResult.Yes && richEdit.IsModified ) return;	// the save was cancelled
 		  }
 
           richEdit.ClearAll();
@@ -1380,11 +1385,13 @@ namespace AgileNotesTouch
           if( richEdit.IsModified ) {
 			  DialogResult response = MessageBox.Show(Consts.sFileWasModified_ToSave, Consts.sAttention,
 				  MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
-			  // No discards the edits; only Cancel keeps the application running.
+			  // No discards the edits; Cancel, or a save that is cancelled, keeps the application
+			  // running.
 			  if( response == DialogResult.Yes )	// save file first
 				  this.FileSave();
 			  else if( response == DialogResult.Cancel )
 				  return;
+			  if( response == DialogResult.Yes && richEdit.IsModified ) return;	// the save was cancelled
 		  }
 
           Application.Exit();
@@ -1399,6 +1406,7 @@ namespace AgileNotesTouch
 				  this.btnSave_Click(sender, e);
 			  else if( response == DialogResult.Cancel )
                   e.Cancel = true;
+			  if( response == DialogResult.Yes && richEdit.IsModified ) e.Cancel = true;	// the save was cancelled
 		  }
         }
 

@@ -44,14 +44,17 @@ namespace AgileNotesTouch
 			return false;
 		}
 
-		bool closing = false;
+		/// <summary>
+		/// Set when an earlier instance runs; Main then returns before it makes the form.
+		/// </summary>
+		public bool closing = false;
 
 		void ActivateInstance()
 		{
 			if (IsInstanceRunning() == true)
 			{
-				// Posts the registered message so the running instance can react, then quits this
-				// one.
+				// Posts the registered message so the running instance can react; Main then quits
+				// this one, as no message loop runs yet for Exit to end.
 				closing = true;
 				Microsoft.WindowsCE.Forms.Message m = Microsoft.WindowsCE.Forms.Message.Create(HWND_BROADCAST, ourActivateMessage, IntPtr.Zero, IntPtr.Zero);
 				Microsoft.WindowsCE.Forms.MessageWindow.PostMessage(ref m);

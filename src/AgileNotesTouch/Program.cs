@@ -20,8 +20,15 @@ namespace AgileNotesTouch
 		{
 			// Must run before the form is created; a second instance exits here.
 			OneInstance oneInstance = new OneInstance();
+			if (oneInstance.closing)
+			{
+				oneInstance.Dispose();
+				return;
+			}
 			formMain = new FormMain();
 			Application.Run(formMain);	
+			// The message window must live as long as the form, to hear a later instance.
+			GC.KeepAlive(oneInstance);
 		}
 
 		public static FormMain frmMain

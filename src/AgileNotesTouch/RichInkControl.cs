@@ -448,9 +448,8 @@ namespace AgileNotesTouch
 			// 2 - search first whitespace forwards
 			selend = start;
 			i = start;
-			// Walks right, but stops one character before the end, so the last character of the
-			// text is never included in the selection.
-			while (i < textLength - 1) 
+			// Walks right to the end of the text at the most.
+			while (i < textLength) 
 			{
 				if (char.IsWhiteSpace(text[i]) || char.IsPunctuation(text[i]) || char.IsSurrogate(text[i]))
 					break;
@@ -832,6 +831,7 @@ namespace AgileNotesTouch
 			fsize = 0;
 
 			fstream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
+			try {
 			fsize = (int) fstream.Length;
 			
 			uint format;
@@ -879,12 +879,16 @@ namespace AgileNotesTouch
 			Marshal.StructureToPtr(es, ptr, false);
 					
 			WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x0449, format, ptr);
+			// Keeps the delegate from being collected while the editor still calls it.
+			GC.KeepAlive(rcb);
 
 			WindowsAPIs.LocalFree(ptr);
 			WindowsAPIs.LocalFree(ptrCookie);
-
+			}
+			finally {
 			fstream.Close();
 			fstream = null;
+			}
 
 			Cursor.Current = Cursors.Default;
 		}
@@ -898,6 +902,7 @@ namespace AgileNotesTouch
 			fsize = 0;
 
 			fstream = File.Create(file);
+			try {
 		
 			uint format;
 			switch (fileformat)
@@ -929,8 +934,8 @@ namespace AgileNotesTouch
 			es.dwCookie = ptrCookie;
 			es.dwError = 0;
 			
-			// The delegate is kept in a local so it stays reachable until the synchronous
-			// SendMessage returns and the native side has stopped calling it.
+			// Each delegate is kept alive after its synchronous SendMessage, until the native side
+			// has stopped calling it.
 			RichInkControl.EditStreamCallback ecb = new
 				RichInkControl.EditStreamCallback(EditStreamSizeCallback);
 			es.pfnCallback = Marshal.GetFunctionPointerForDelegate(ecb);
@@ -939,6 +944,7 @@ namespace AgileNotesTouch
 			Marshal.StructureToPtr(es, ptr, false);
 			
 			WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x044A, format, ptr);
+			GC.KeepAlive(ecb);
 
 			WindowsAPIs.LocalFree(ptr);
 			WindowsAPIs.LocalFree(ptrCookie);
@@ -966,13 +972,17 @@ namespace AgileNotesTouch
 			Marshal.StructureToPtr(es, ptr, false);
 			
 			WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x044A, format, ptr);
+			GC.KeepAlive(ecb2);
 
 			WindowsAPIs.LocalFree(ptr);
 			WindowsAPIs.LocalFree(ptrCookie);
 
 			fstream.Write(buff, 0, fsize);
+			}
+			finally {
 			fstream.Close();
 			fstream = null;
+			}
 
 			// The saved content now matches the file, so the modified flag is cleared only after
 			// the write and close succeed.

@@ -10,15 +10,14 @@ namespace AgileNotesTouch
 	public class ToolPanel : System.Windows.Forms.Panel
 	{		
 		/// <summary>
-		/// Created once at the first paint's client size and reused, so later resizes keep the
-		/// first size.
+		/// Made at the client size of the paint and reused until the panel is resized.
 		/// </summary>
 		private Bitmap bmpOffscreen;
 
 		protected override void OnPaint(PaintEventArgs pe)
 		{
 			try {
-			if (bmpOffscreen == null)
+			if (bmpOffscreen == null || bmpOffscreen.Size != this.ClientSize)
 			{
 				bmpOffscreen = new Bitmap(this.ClientSize.Width,this.ClientSize.Height);
 			}
@@ -27,7 +26,7 @@ namespace AgileNotesTouch
 			{
 				// On low memory, lets finalizers free native bitmaps before one retry.
 				GC.WaitForPendingFinalizers();
-				if (bmpOffscreen == null)
+				if (bmpOffscreen == null || bmpOffscreen.Size != this.ClientSize)
 				{
 					bmpOffscreen = new Bitmap(this.ClientSize.Width,this.ClientSize.Height);
 				}
@@ -43,7 +42,8 @@ namespace AgileNotesTouch
 			// panel.
 			rect.Width -= 1;
 			rect.Height -= 1;
-			gGraphOfSurface.DrawRectangle(new Pen(Color.Black), rect);
+			gGraphOfSurface.DrawRectangle(Pens.Black, rect);
+			gGraphOfSurface.Dispose();
 
 			pe.Graphics.DrawImage(bmpOffscreen, 0, 0);
 			

@@ -72,9 +72,9 @@ namespace GuiInterop
 			MessageEventArgs e = new MessageEventArgs(hwnd, msg, wParam, lParam);
 			
 			this.OnMessageReceived(e);
-			// The original procedure is restored on WM_DESTROY only when a handler has cleared
-			// Handled.
-			if ((msg == WindowsAPIs.WM_DESTROY) && !e.Handled) {
+			// The original procedure is restored on WM_DESTROY, whether or not a handler took the
+			// message.
+			if (msg == WindowsAPIs.WM_DESTROY) {
 				WindowsAPIs.SetWindowLong(m_hwnd, WindowsAPIs.GWL_WNDPROC, m_wndprocReal);
 			}
 			
@@ -93,16 +93,19 @@ namespace GuiInterop
 		{
 			// Flag 4 keeps the z-order unchanged.
 			WindowsAPIs.SetWindowPos(m_hwnd, 0, 0, 0, this.ClientSize.Width, this.ClientSize.Height, 4);
+			base.OnResize(e);
 		}
 
 		protected override void OnTextChanged(EventArgs e)
 		{
 			WindowsAPIs.SetWindowText(m_hwnd, this.Text);
+			base.OnTextChanged(e);
 		}
 
 		protected override void OnGotFocus(EventArgs e)
 		{
 			WindowsAPIs.SetFocus(m_hwnd);
+			base.OnGotFocus(e);
 		}
 
 		protected void OnMessageReceived(MessageEventArgs e)

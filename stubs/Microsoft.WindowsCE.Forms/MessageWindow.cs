@@ -139,6 +139,10 @@ namespace Microsoft.WindowsCE.Forms
 			catch (ObjectDisposedException)
 			{
 			}
+			catch (InvalidOperationException)
+			{
+				// Disposed while a message was on its way to the window.
+			}
 		}
 
 		public void Dispose()

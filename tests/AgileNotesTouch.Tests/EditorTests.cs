@@ -46,6 +46,9 @@ namespace AgileNotesTouch.Tests
 				Assert.Equal("", Program.CurrentFile);
 
 				screen.Ink.SelectedText = "new";
+				using (new Dialogs(Dialogs.Press(DialogResult.Yes), Dialogs.Press(DialogResult.Cancel)))
+					screen.Click("btnNewDoc");
+				Assert.Equal("new", screen.Editor.GetText());
 				Dialogs dialogs;
 				using (dialogs = new Dialogs(Dialogs.Enter("n", 2)))
 					screen.Click("btnSave");
@@ -214,7 +217,14 @@ namespace AgileNotesTouch.Tests
 					screen.Click("btnExit");
 				Assert.Equal(new[] { Consts.sFileWasModified_ToSave }, dialogs.Seen);
 				Assert.True(screen.Form.Visible);
+				using (dialogs = new Dialogs(Dialogs.Press(DialogResult.Yes), Dialogs.Press(DialogResult.Cancel)))
+					screen.Click("btnExit");
+				Assert.Equal(new[] { Consts.sFileWasModified_ToSave, Consts.sNewFileName }, dialogs.Seen);
+				Assert.True(screen.Form.Visible);
 				using (new Dialogs(Dialogs.Press(DialogResult.Cancel)))
+					screen.Form.Close();
+				Assert.False(screen.Form.IsDisposed);
+				using (new Dialogs(Dialogs.Press(DialogResult.Yes), Dialogs.Press(DialogResult.Cancel)))
 					screen.Form.Close();
 				Assert.False(screen.Form.IsDisposed);
 				using (new Dialogs(Dialogs.Press(DialogResult.No)))

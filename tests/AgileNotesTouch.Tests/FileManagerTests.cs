@@ -80,6 +80,16 @@ namespace AgileNotesTouch.Tests
 					screen.Click("btnOpenDoc");
 				Assert.Equal("2beta", File.ReadAllText(screen.Home + "sub/b.txt"));
 				Assert.Equal("alpha", screen.Editor.GetText());
+
+				// Yes to saving a note that has no name, then cancelling its name, keeps the note.
+				screen.Click("btnNewDoc");
+				screen.Ink.SelectedText = "3";
+				using (new Dialogs(Dialogs.Press(DialogResult.Yes), Dialogs.Press(DialogResult.Cancel)))
+					screen.Activate("b.txt");
+				screen.Select("a.txt");
+				using (new Dialogs(Dialogs.Press(DialogResult.Yes), Dialogs.Press(DialogResult.Cancel)))
+					screen.Click("btnOpenDoc");
+				Assert.Equal("3", screen.Editor.GetText());
 			}
 		}
 
@@ -120,6 +130,16 @@ namespace AgileNotesTouch.Tests
 					screen.Click("tPaste");
 				Assert.Equal("b", File.ReadAllText(screen.Home + "sub/b.txt"));
 				Assert.False(File.Exists(screen.Home + "b.txt"));
+
+				screen.Activate("..");
+				screen.Select("a.txt");
+				screen.Click("tCopy");
+				File.Delete(screen.Home + "a.txt");
+				screen.Activate("sub");
+				using (dialogs = new Dialogs(Dialogs.Press(DialogResult.OK)))
+					screen.Click("tPaste");
+				Assert.Equal(new[] { Consts.sCantOpenFile }, dialogs.Seen);
+				Assert.Equal("a", File.ReadAllText(screen.Home + "sub/a.txt"));
 
 				screen.Click("btnTools");
 				Assert.False(screen.Get<ToolPanel>("pnlFileTools").Visible);
@@ -177,6 +197,7 @@ namespace AgileNotesTouch.Tests
 				Directory.CreateDirectory(screen.Home + "sub/inner");
 				File.WriteAllText(screen.Home + "sub/inner/x.txt", "x");
 				File.WriteAllText(screen.Home + "a.txt", "alpha");
+				File.WriteAllText(screen.Home + "b.txt", "b");
 				screen.Click("btnHome");
 				screen.Activate("a.txt");
 
@@ -187,6 +208,13 @@ namespace AgileNotesTouch.Tests
 				Assert.Equal(new[] { Consts.sToDelete + "sub ?" }, dialogs.Seen);
 				Assert.False(Directory.Exists(screen.Home + "sub"));
 				Assert.True(screen.Get<Panel>("pnlFile").Visible);
+
+				screen.Select("b.txt");
+				using (new Dialogs(Dialogs.Press(DialogResult.Yes)))
+					screen.Click("tDelete");
+				Assert.False(File.Exists(screen.Home + "b.txt"));
+				Assert.Equal("alpha", screen.Editor.GetText());
+				Assert.Equal(screen.Home + "a.txt", Program.CurrentFile);
 
 				screen.Select("a.txt");
 				using (new Dialogs(Dialogs.Press(DialogResult.Yes)))

@@ -133,6 +133,8 @@ namespace AgileNotesTouch.Tests
 					System.Threading.Thread.Sleep(50);
 				}
 				Assert.Equal(new[] { "Got it!" }, dialogs.Seen);
+				// It went no further than the check: it made no form, which would store a home folder.
+				Assert.False(Directory.Exists(home + ".mono"));
 				Directory.Delete(home, true);
 			}
 		}
