@@ -1451,7 +1451,7 @@ namespace AgileNotesTouch
           setToolPanelLocation( pnlFileTools );
           setToolPanelLocation( pnlFormatTools );
           setToolPanelLocation( pnlEditorTools );
-          setToolPanelLocation2( pnlMenu );
+          setMenuPanelLocation( pnlMenu );
 
           this.ResumeLayout();
         }
@@ -1474,7 +1474,7 @@ namespace AgileNotesTouch
           setToolPanelLocation( pnlFileTools );
           setToolPanelLocation( pnlFormatTools );
           setToolPanelLocation( pnlEditorTools );
-            setToolPanelLocation2(pnlMenu);
+            setMenuPanelLocation(pnlMenu);
           this.ResumeLayout();
         }
 
@@ -1507,7 +1507,7 @@ namespace AgileNotesTouch
         /// Same rule as setToolPanelLocation, but anchored bottom-left at x = 2 with no landscape
         /// offset. A 50x82 menu panel on a 268-high client lands at y = 268 - 82 - 2 = 184.
         /// </summary>
-        private void setToolPanelLocation2(ToolPanel pnl)
+        private void setMenuPanelLocation(ToolPanel pnl)
         {
             const int offsetX = 2;
             int offsetY = 2;
@@ -1536,7 +1536,7 @@ namespace AgileNotesTouch
                     pnlMenu.Parent = pnlEditor;
                 }
                 pnlMenu.Visible = true;
-                setToolPanelLocation2(pnlMenu);
+                setMenuPanelLocation(pnlMenu);
                 pnlMenu.BringToFront();
             }
             else
