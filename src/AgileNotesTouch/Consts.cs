@@ -123,7 +123,7 @@ namespace AgileNotesTouch
 		/// <summary>
 		/// Empty text; referenced wherever a blank caption is wanted.
 		/// </summary>
-		public static string s                    =  "";
+		public static string sEmpty               =  "";
 		public static string sAboutTitle           = "AgileNotes Touch";
 		public static string sAboutText			  = "AgileNotes Touch 3.0\nFREEWARE\n(Russian build 3.02)\nВсе права защищены © Алекс Пример (Notes Vendor), 2006-2010.\nwww.notes-vendor.example";
 

@@ -93,7 +93,7 @@ namespace AgileNotesTouch
 			this.Name = "InputBox";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = Consts.s;
+			this.Text = Consts.sEmpty;
 			AddControls();
 			this.ResumeLayout(false);
 		}
