@@ -5,20 +5,20 @@ using System.Windows.Forms;
 namespace AgileNotesTouch
 {
 	/// <summary>
-	/// Wraps File calls so a path without the PWIEXT extension gets it appended first, e.g. "a"
+	/// Wraps File calls so a path without the RTFEXT extension gets it appended first, e.g. "a"
 	/// becomes "a.rtf" while "a.rtf" is left alone.
 	/// </summary>
 	public sealed class File2
 	{
 		/// <summary>
-		/// Despite the name, the extension forced here is ".rtf"; every method below keys on it.
+		/// The extension forced here; every method below keys on it.
 		/// </summary>
-		public const string PWIEXT = ".rtf";
+		public const string RTFEXT = ".rtf";
 		public static bool Exists(string path) 
 		{
 			string fname = path;
 			// The extension is matched ignoring case, so "a.RTF" is left alone.
-			if (Path.GetExtension(fname).ToLower() != File2.PWIEXT) fname += File2.PWIEXT;
+			if (Path.GetExtension(fname).ToLower() != File2.RTFEXT) fname += File2.RTFEXT;
 
 			return File.Exists(fname);
 		}
@@ -26,8 +26,8 @@ namespace AgileNotesTouch
 		{
 			string sfname = sourceFileName;
 			string dfname = destFileName;
-			if (Path.GetExtension(sfname).ToLower() != File2.PWIEXT) sfname += File2.PWIEXT;
-			if (Path.GetExtension(dfname).ToLower() != File2.PWIEXT) dfname += File2.PWIEXT;
+			if (Path.GetExtension(sfname).ToLower() != File2.RTFEXT) sfname += File2.RTFEXT;
+			if (Path.GetExtension(dfname).ToLower() != File2.RTFEXT) dfname += File2.RTFEXT;
 
 			File.Move(sfname, dfname);
 		}
@@ -35,8 +35,8 @@ namespace AgileNotesTouch
 		{
 			string sfname = sourceFileName;
 			string dfname = destFileName;
-			if (Path.GetExtension(sfname).ToLower() != File2.PWIEXT) sfname += File2.PWIEXT;
-			if (Path.GetExtension(dfname).ToLower() != File2.PWIEXT) dfname += File2.PWIEXT;
+			if (Path.GetExtension(sfname).ToLower() != File2.RTFEXT) sfname += File2.RTFEXT;
+			if (Path.GetExtension(dfname).ToLower() != File2.RTFEXT) dfname += File2.RTFEXT;
 
 			File.Copy(sfname, dfname);
 		}
@@ -47,15 +47,15 @@ namespace AgileNotesTouch
 		{
 			string sfname = sourceFileName;
 			string dfname = destFileName;
-			if (Path.GetExtension(sfname).ToLower() != File2.PWIEXT) sfname += File2.PWIEXT;
-			if (Path.GetExtension(dfname).ToLower() != File2.PWIEXT) dfname += File2.PWIEXT;
+			if (Path.GetExtension(sfname).ToLower() != File2.RTFEXT) sfname += File2.RTFEXT;
+			if (Path.GetExtension(dfname).ToLower() != File2.RTFEXT) dfname += File2.RTFEXT;
 
 			File.Copy(sfname, dfname, overwrite);
 		}
 		public static void Delete(string path)
 		{
 			string fname = path;
-			if (Path.GetExtension(fname).ToLower()!=File2.PWIEXT) fname += File2.PWIEXT;
+			if (Path.GetExtension(fname).ToLower()!=File2.RTFEXT) fname += File2.RTFEXT;
 
 			File.Delete(fname);
 		}
