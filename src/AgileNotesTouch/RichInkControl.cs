@@ -370,8 +370,7 @@ namespace AgileNotesTouch
 				sb = new StringBuilder();
 			}
 
-			int nLength = 0;
-			nLength = (int) WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x000E, IntPtr.Zero, IntPtr.Zero);
+			int nLength = WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x000E, IntPtr.Zero, IntPtr.Zero);
 	
 			if (nLength > 0)
 			{			
@@ -382,7 +381,7 @@ namespace AgileNotesTouch
 				MessageWindow.SendMessage(ref m);
 
 				//0x000D-WM_GETTEXT
-				if (((IntPtr) m.Result).ToInt32() > 0)
+				if (m.Result.ToInt32() > 0)
 					sb.Insert(0, Marshal.PtrToStringUni(pBuffer));
 				WindowsAPIs.LocalFree(pBuffer);
 
@@ -400,7 +399,7 @@ namespace AgileNotesTouch
 			int selend = 0;
 			int nSelLength = 0;
 
-			int result = (int) WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x00B0, ref selstart, ref selend);
+			WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x00B0, ref selstart, ref selend);
 			if ((selend - selstart) > 0)
 				nSelLength = (selend - selstart);
 
@@ -414,10 +413,9 @@ namespace AgileNotesTouch
 		{
 			int selstart = 0;
 			int selend = 0;
-			int nSelLength = 0;
 
 			//0x00B0-EM_GETSEL
-			int result = (int) WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x00B0, ref selstart, ref selend);
+			WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x00B0, ref selstart, ref selend);
 
 			string text = this.GetText();
 
@@ -459,7 +457,7 @@ namespace AgileNotesTouch
 
 			// 3 - make selection if needed
 			if (selend > selstart)
-				result = (int) WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x00B1, (uint) (selstart + 1), (uint) selend);
+				WindowsAPIs.SendMessage(m_RichInk.NativeHandle, 0x00B1, (uint) (selstart + 1), (uint) selend);
 
 		}
 
@@ -473,7 +471,6 @@ namespace AgileNotesTouch
 				// FontBold and the other format properties read the current format into a zeroed
 				// 128-byte block, edit single bytes at fixed offsets, and write it back. This
 				// keeps every byte they do not touch as the editor returned it.
-				byte weight = Marshal.ReadByte(ptr, 76);
 				byte attrEffects = Marshal.ReadByte(ptr, 122);
 
 				// The getter treats the byte at 76 as bold only when it equals 7, so the setter
