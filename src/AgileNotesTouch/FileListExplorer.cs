@@ -332,7 +332,6 @@ namespace AgileNotesTouch
 		/// </summary>
 		public void Load()
 		{
-			string pwd = Path.DirectorySeparatorChar.ToString();
 			txtDir.Text = path;
 
 			FillList();
@@ -386,7 +385,6 @@ namespace AgileNotesTouch
 		public void callPaste_Click(object sender, System.EventArgs e) 
 		{
 			string dest = path + Path.GetFileName(clipboardFileName);
-			string oldCurDir; 
 
 			// Pasting into the source folder would target the file itself.
 			if (dest == clipboardFileName)
@@ -412,7 +410,6 @@ namespace AgileNotesTouch
 					return;
 			}  
 
-			oldCurDir = path.Substring(0, path.Length - 1);
 			switch (clipboardAction)
 			{
 				case ClipboardAction.Cut: 
@@ -431,8 +428,6 @@ namespace AgileNotesTouch
 
 		public void callNewFolder_Click(object sender, System.EventArgs e) 
 		{
-			ListViewItem item = listView.Items[this.SelectedIdx];
-			
 			InputBox inBox = new InputBox(Program.frmMain, Consts.sNewFolderName, "", new ActionDelegate(callbackNewFolderName));
 			if (inBox.ShowDialog() == DialogResult.OK)
 				FillList();

@@ -937,9 +937,7 @@ namespace AgileNotesTouch
             get
             {
                  Settings settings = new Settings();
-                 string s = String.Empty;
-                 s = settings.GetSetting("DefaultRootFolder", s);
-                 return s;
+                 return settings.GetSetting("DefaultRootFolder", String.Empty);
             }
 
             set
@@ -1234,7 +1232,6 @@ namespace AgileNotesTouch
           richEdit.IsModified = false;
 
           richEdit.ReadFile( fname, richEdit.GetFileFormat( fname ) );
-          SizeF sf = this.CurrentAutoScaleDimensions;
           richEdit.Zoom = 100;
 
           richEdit.IsModified = false;
@@ -1248,7 +1245,6 @@ namespace AgileNotesTouch
           // even when unmodified. A named, unmodified one is not written.
           if( richEdit.IsModified && Program.CurrentFile != String.Empty )
           {
-            ActionMode act = richEdit.Action;
             richEdit.WriteFileAs( Program.CurrentFile, richEdit.GetFileFormat( Program.CurrentFile ) );
             richEdit.IsModified = false;
           }
@@ -1318,8 +1314,7 @@ namespace AgileNotesTouch
 					return false;
 			}
 
-            string fname = name;
-            richEdit.WriteFileAs( fname, richEdit.GetFileFormat( fname ) );
+            richEdit.WriteFileAs( name, richEdit.GetFileFormat( name ) );
             richEdit.IsModified = false;
             // From here on, Save writes to this file without asking for a name.
             Program.CurrentFile = name;
