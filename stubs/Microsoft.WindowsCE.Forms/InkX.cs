@@ -217,7 +217,8 @@ namespace Microsoft.WindowsCE.Forms
 			return transferred;
 		}
 
-		// Plain text, or RTF when the format has SF_RTF (a .pwi, 0x10802, is kept as RTF).
+		// Plain text, or RTF when the format has SF_RTF (a .pwi, 0x10802, is kept as RTF). As in the device's
+		// control, a line break is one character inside and CR LF in a plain text stream.
 		void StreamIn(int format, IntPtr editStream)
 		{
 			MemoryStream data = new MemoryStream();
@@ -236,14 +237,14 @@ namespace Microsoft.WindowsCE.Forms
 			if ((format & SF_RTF) != 0)
 				Rtf = text;
 			else
-				Text = text;
+				Text = text.Replace("\r\n", "\n");
 			streaming = false;
 			modified = false;
 		}
 
 		void StreamOut(int format, IntPtr editStream)
 		{
-			byte[] data = Encoding.Default.GetBytes((format & SF_RTF) != 0 ? Rtf : Text);
+			byte[] data = Encoding.Default.GetBytes((format & SF_RTF) != 0 ? Rtf : Text.Replace("\n", "\r\n"));
 			IntPtr buffer = Marshal.AllocHGlobal(chunk);
 			int transferred = 1;
 			for (int pos = 0; pos < data.Length && transferred > 0; pos += transferred)

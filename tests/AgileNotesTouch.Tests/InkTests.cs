@@ -46,11 +46,14 @@ namespace AgileNotesTouch.Tests
 		[Fact]
 		public void TxtFileRoundTripsItsText()
 		{
-			File.WriteAllText(folder + "a.txt", "first line\nвторая строка");
+			File.WriteAllText(folder + "a.txt", "first line\r\nвторая строка");
 			editor.ReadFile(folder + "a.txt", editor.GetFileFormat("a.txt"));
 			Assert.Equal("first line\nвторая строка", editor.GetText());
+			Temp.Ink(editor).Select(20, 0);
+			editor.SelectWordAtPos();
+			Assert.Equal("строка", Temp.Ink(editor).SelectedText);
 			editor.WriteFileAs(folder + "b.txt", RichInkControl.FileFormat.TXT);
-			Assert.Equal("first line\nвторая строка", File.ReadAllText(folder + "b.txt"));
+			Assert.Equal("first line\r\nвторая строка", File.ReadAllText(folder + "b.txt"));
 		}
 
 		[Fact]
